@@ -161,7 +161,7 @@ namespace Clipper2Lib
             bool retVal = false;
             if (polygons.Polygon != null)
             {
-                if (polygons.IsHole && polygons._childs.Count > 0)
+                if (polygons.IsHole && polygons.Count > 0)
                 {
                     return true;
                 }
