@@ -942,6 +942,7 @@ namespace Clipper2Lib
         {
             List<Point64> freeEnds = new List<Point64>();
 
+            double tol64Sqr = tol64 * tol64;
             bool startPointIsOn = false;
             bool endPointIsOn = false;
 
@@ -962,16 +963,16 @@ namespace Clipper2Lib
                             // tested against it. The last segment holds the end point, so only the
                             // start point is tested there. Each assignment replaces the previous
                             // value, so only the last test for each end is kept.
-                            endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64); // endpoint of the main path
+                            endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // endpoint of the main path
                         }
                         else if (j == path.Count - 1)
                         {
-                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64); // start point of the main path
+                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
                         }
                         else
                         {
-                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64); // start point of the main path
-                            endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64); // endpoint of the main path
+                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
+                            endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // endpoint of the main path
                         }
                     }
                 }
