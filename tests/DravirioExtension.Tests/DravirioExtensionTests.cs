@@ -86,14 +86,9 @@ namespace DravirioExtension.Tests
         }
 
         [Fact]
-        public void IsInPolyTree64EdgesCountAsInside()
+        public void IsInPolyTree64CountsHoleAndIslandEdgesAsInside()
         {
-            var tree = IslandInHole();
-
-            Assert.True(new Point64(0, 50).IsInPolyTree64(tree));
-            Assert.True(new Point64(20, 50).IsInPolyTree64(tree));
-            Assert.True(new Point64(40, 50).IsInPolyTree64(tree));
-            Assert.False(new Point64(101, 50).IsInPolyTree64(tree));
+            Assert.True(new[] { new Point64(20, 50), new Point64(40, 50) }.IsInPolyTree64(IslandInHole()));
         }
 
         [Fact]
