@@ -961,18 +961,18 @@ namespace Clipper2Lib
                         {
                             // The first segment holds the start point, so only the end point is
                             // tested against it. The last segment holds the end point, so only the
-                            // start point is tested there. Each assignment replaces the previous
-                            // value, so only the last test for each end is kept.
+                            // start point is tested there. An end held by any of these segments
+                            // stays held.
                             endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // endpoint of the main path
                         }
                         else if (j == path.Count - 1)
                         {
-                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
+                            startPointIsOn |= Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
                         }
                         else
                         {
-                            startPointIsOn = Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
-                            endPointIsOn = Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // endpoint of the main path
+                            startPointIsOn |= Segment64.IsOn(startPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // start point of the main path
+                            endPointIsOn |= Segment64.IsOn(endPoint, new Segment64(path[j - 1], path[j]), tol64Sqr); // endpoint of the main path
                         }
                     }
                 }

@@ -244,6 +244,10 @@ namespace DravirioExtension.Tests
             var path = P(0, 0, 10, 0);
 
             Assert.Equal(new List<Point64> { new Point64(0, 0) }, path.GetFreeEnds(0, new Paths64 { path, P(10, -5, 10, 5) }, 1));
+
+            // The start lies on a middle segment of the path itself, not on its last one.
+            var loop = P(5, 0, 5, 10, 0, 10, 0, 0, 10, 0, 10, -10);
+            Assert.Equal(new List<Point64> { new Point64(10, -10) }, loop.GetFreeEnds(0, new Paths64 { loop }, 1));
         }
 
         [Fact]
