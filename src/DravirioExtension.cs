@@ -106,7 +106,8 @@ namespace Clipper2Lib
         }
         /// <summary>
         /// Flattens a subtree depth first, skipping nodes with no points, then orders the result by
-        /// level. OrderBy is stable, so nodes on the same level keep their depth-first order.
+        /// the level of each node's outline, a hole counting at its parent's level. OrderBy is
+        /// stable, so each outline is followed by its own holes.
         /// </summary>
         private static List<Path64P> ToListPath64P(this PolyPath64 polygons)
         {
@@ -122,7 +123,7 @@ namespace Clipper2Lib
                 list.AddRange(childs);
             }
 
-            return list.OrderBy(o => o.level).ToList();
+            return list.OrderBy(o => o.isHole ? o.level - 1 : o.level).ToList();
         }
         /// <summary>
         /// Groups the flattened nodes into one Paths64 per outer outline, followed by holes. Each

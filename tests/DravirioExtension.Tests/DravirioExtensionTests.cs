@@ -63,6 +63,22 @@ namespace DravirioExtension.Tests
             Assert.Equal(2, groups.Count);
             Assert.Equal(new Paths64 { tree[0].Polygon, tree[0][0].Polygon }, groups[0]);
             Assert.Equal(new Paths64 { tree[0][0][0].Polygon }, groups[1]);
+
+            // Two islands in the hole, each with a hole of its own: each island keeps its own hole.
+            var points = P(0, 0, 0, 100, 100, 100, 100, 0, 0, 0, 10, 10, 90, 10, 90, 90, 10, 90, 10, 10,
+                15, 15, 15, 85, 45, 85, 45, 15, 15, 15, 20, 20, 40, 20, 40, 80, 20, 80, 20, 20,
+                55, 15, 55, 85, 85, 85, 85, 15, 55, 15, 60, 20, 80, 20, 80, 80, 60, 80, 60, 20).ToArray();
+            tree = points.CreatePolyTree64(30, 6, new[] { 0, 5, 10, 15, 20, 25 });
+            var islands = tree[0][0];
+
+            groups = tree[0].ToSinglePaths64List();
+
+            Assert.Equal(new List<Paths64>
+            {
+                new Paths64 { tree[0].Polygon, islands.Polygon },
+                new Paths64 { islands[0].Polygon, islands[0][0].Polygon },
+                new Paths64 { islands[1].Polygon, islands[1][0].Polygon }
+            }, groups);
         }
 
         [Fact]
