@@ -1099,7 +1099,7 @@ namespace Clipper2Lib
             public bool isValid { get; }
             public Path64P(PolyPath64 polygons)
             {
-                if (polygons.Polygon.Count > 0)
+                if (polygons.Polygon != null && polygons.Polygon.Count > 0)
                 {
                     path64 = polygons.Polygon;
                     level = polygons.Level;

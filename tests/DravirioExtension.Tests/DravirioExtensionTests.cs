@@ -79,6 +79,7 @@ namespace DravirioExtension.Tests
                 new Paths64 { islands[0].Polygon, islands[0][0].Polygon },
                 new Paths64 { islands[1].Polygon, islands[1][0].Polygon }
             }, groups);
+            Assert.Equal(groups, tree.ToSinglePaths64List());
         }
 
         [Fact]
