@@ -1231,10 +1231,11 @@ namespace Clipper2Lib
                 List<Segment64> segments64 = new List<Segment64>();
                 if (path64.Count >= 2)
                 {
-                    // The closing point is appended to the given path itself, not to a copy. The
-                    // caller's path keeps the extra point afterwards.
+                    // The closing point is appended to a copy, so the caller's path, which may be
+                    // a tree node's own point list, is left as it is.
                     if (isClipperPolygon)
                     {
+                        path64 = new Path64(path64);
                         path64.Add(path64[0]);
                     }
                     // The flag is true when the first and last points differ. Only then are the
