@@ -884,14 +884,14 @@ namespace Clipper2Lib
             {
                 Point64 ip;
                 Segment64 ms, ts;
-                bool path1IsClosed = path1[0] != path1[path1.Count - 1];
-                bool path2IsClosed = path2[0] != path2[path2.Count - 1];
+                bool path1IsOpen = path1[0] != path1[path1.Count - 1];
+                bool path2IsOpen = path2[0] != path2[path2.Count - 1];
                 for (int i = 1; i < path1.Count; i++)
                 {
-                    ms = new Segment64(path1[i - 1], path1[i], i == 1 & path1IsClosed, i == path1.Count - 1 & path1IsClosed);
+                    ms = new Segment64(path1[i - 1], path1[i], i == 1 & path1IsOpen, i == path1.Count - 1 & path1IsOpen);
                     for (int j = 1; j < path2.Count; j++)
                     {
-                        ts = new Segment64(path2[j - 1], path2[j], j == 1 & path2IsClosed, j == path2.Count - 1 & path2IsClosed);
+                        ts = new Segment64(path2[j - 1], path2[j], j == 1 & path2IsOpen, j == path2.Count - 1 & path2IsOpen);
 
                         if (Segment64.GetIntersect(ms, ts, tol64Int, tol64Sqr, out ip) && !intersects.Contains(ip))
                         {
@@ -914,18 +914,18 @@ namespace Clipper2Lib
             // For a path whose first and last points are equal, its first and last segments meet
             // at that shared point. That pair is skipped in the loop so the join is not reported
             // as a crossing.
-            bool path1IsClosed = path1[0] != path1[path1.Count - 1];
+            bool path1IsOpen = path1[0] != path1[path1.Count - 1];
             for (int i = 1; i < path1.Count - 1; i++)
             {
-                ms = new Segment64(path1[i - 1], path1[i], i == 1 & path1IsClosed, i == path1.Count - 1 & path1IsClosed);
+                ms = new Segment64(path1[i - 1], path1[i], i == 1 & path1IsOpen, i == path1.Count - 1 & path1IsOpen);
                 // j starts at i + 2 because neighbouring segments always share a vertex.
                 for (int j = i + 2; j < path1.Count; j++)
                 {
-                    if (!path1IsClosed && i == 1 && j == path1.Count - 1) // no need to test as polygon is closed neigbour segments
+                    if (!path1IsOpen && i == 1 && j == path1.Count - 1) // no need to test as polygon is closed neigbour segments
                     {
                         continue;
                     }
-                    ts = new Segment64(path1[j - 1], path1[j], j == 1 & path1IsClosed, j == path1.Count - 1 & path1IsClosed);
+                    ts = new Segment64(path1[j - 1], path1[j], j == 1 & path1IsOpen, j == path1.Count - 1 & path1IsOpen);
                     if (Segment64.GetIntersect(ms, ts, tol64Int, tol64Sqr, out ip) && !intersects.Contains(ip))
                     {
                         intersects.Add(ip);
@@ -1241,11 +1241,11 @@ namespace Clipper2Lib
                     // The flag is true when the first and last points differ. Only then are the
                     // outer ends of the first and last segments marked as path ends, so
                     // GetIntersect ignores touches there.
-                    bool path1IsClosed = path64[0] != path64[path64.Count - 1];
+                    bool pathIsOpen = path64[0] != path64[path64.Count - 1];
                     Segment64 seg;
                     for (var j = 1; j < path64.Count; j++)
                     {
-                        seg = new Segment64(path64[j - 1], path64[j], j == 1 & path1IsClosed, j == path64.Count - 1 & path1IsClosed);
+                        seg = new Segment64(path64[j - 1], path64[j], j == 1 & pathIsOpen, j == path64.Count - 1 & pathIsOpen);
                         seg.PolygonIndex = polygonIndex;
                         if (j == 1)
                         {
