@@ -642,7 +642,7 @@ namespace Clipper2Lib
 
             if (Intersects(bounds64, p64))
             {
-                var tol64TimesTol64 = tol64 * tol64;
+                var tol64Sqr = tol64 * tol64;
                 for (var i = 1; i < path64.Count; i++)
                 {
                     Segment64 seg = new Segment64(path64[i - 1], path64[i]);
@@ -652,13 +652,13 @@ namespace Clipper2Lib
                     {
                         var ptOnSegment = InternalClipper.GetClosestPtOnSegment(p64, seg.StartPoint, seg.EndPoint);
                         var p64DistSegSqr = Clipper.DistanceSqr(ptOnSegment, p64);
-                        if (p64DistSegSqr <= tol64TimesTol64)
+                        if (p64DistSegSqr <= tol64Sqr)
                         {
                             if (path64[0] == path64[path64.Count - 1])
                             {
                                 isOnEndpoints = false; // closed polygon not need to check
                             }
-                            else if (Clipper.DistanceSqr(ptOnSegment, path64[0]) <= tol64TimesTol64 || Clipper.DistanceSqr(ptOnSegment, path64[path64.Count - 1]) <= tol64TimesTol64)
+                            else if (Clipper.DistanceSqr(ptOnSegment, path64[0]) <= tol64Sqr || Clipper.DistanceSqr(ptOnSegment, path64[path64.Count - 1]) <= tol64Sqr)
                             {
                                 isOnEndpoints = true;
                             }
@@ -689,7 +689,7 @@ namespace Clipper2Lib
 
             if (Intersects(bounds64, p64))
             {
-                var tol64TimesTol64 = tol64 * tol64;
+                var tol64Sqr = tol64 * tol64;
                 for (var i = 1; i < path64.Count;i++)
                 {
                     Segment64 seg = new Segment64(path64[i - 1], path64[i]);
@@ -701,7 +701,7 @@ namespace Clipper2Lib
                         var ptOnSegment = InternalClipper.GetClosestPtOnSegment(p64, seg.StartPoint, seg.EndPoint);
 
                         var p64DistSegSqr = Clipper.DistanceSqr(ptOnSegment, p64);
-                        if (p64DistSegSqr <= tol64TimesTol64)
+                        if (p64DistSegSqr <= tol64Sqr)
                         {
 
                             return true;
