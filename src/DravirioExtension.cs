@@ -1023,7 +1023,7 @@ namespace Clipper2Lib
         /// </summary>
         public static Paths64 GetMustSplitSameLayerPolygons(this Path64 path, List<Paths64> polygons, List<string> polygonLayers, double tol64)
         {
-            Paths64 mustOverlapSections = new Paths64();
+            Paths64 mustSplitSections = new Paths64();
             int tol64Int = (int)tol64;
             double tol64Sqr = tol64 * tol64;
             Rect64 bounds64_1 = Clipper.GetBounds(path);
@@ -1046,9 +1046,9 @@ namespace Clipper2Lib
             List<Segment64> segsToSeperate = new List<Segment64>();
             foreach(Segment64 main in mainSegments)
             {
-                int overComeCount = 0;
+                int overlapCount = 0;
                 bool segToSeperate = false;
-                string fistLayer ="";
+                string firstLayer ="";
                 string secondLayer = "";
                 foreach (var polygon64 in intersectablePolygons64)
                 {
@@ -1056,12 +1056,12 @@ namespace Clipper2Lib
                     {
                         if(Segment64.GetOverlap(main, poly, tol64Int, tol64Sqr).Count > 0)
                         {
-                            overComeCount++;
-                            if (overComeCount == 1)
+                            overlapCount++;
+                            if (overlapCount == 1)
                             {
-                                fistLayer = polygon64.Layer;
+                                firstLayer = polygon64.Layer;
                             }
-                            else if (overComeCount == 2)
+                            else if (overlapCount == 2)
                             {
                                 secondLayer = polygon64.Layer; 
                                 segToSeperate = true;
@@ -1077,15 +1077,15 @@ namespace Clipper2Lib
                 }
                 if(segToSeperate)
                 {
-                    if (fistLayer != secondLayer)
+                    if (firstLayer != secondLayer)
                         segsToSeperate.Add(main);
                 }
             }
             if(segsToSeperate.Count > 0)
             {
-                mustOverlapSections.AddRange(Segment64.ToPaths(segsToSeperate));
+                mustSplitSections.AddRange(Segment64.ToPaths(segsToSeperate));
             }
-            return mustOverlapSections;
+            return mustSplitSections;
         }
         /// <summary>
         /// Holds the node's own point list, not a copy. Changes through path64 reach the tree. A
