@@ -448,7 +448,7 @@ namespace Clipper2Lib
                         // The inset removed everything, but a collapse can also come from a sharp
                         // miter corner. So vertex-to-neighbour distances decide the result, using
                         // the squared width.
-                        return IsAdjacentVerticesCloser(DravirioExtension.Segment64.ToList(area1, true), minWidthSqr);
+                        return IsAdjacentVerticesCloser(Segment64.ToList(area1, true), minWidthSqr);
                     }
                     else
                     {
@@ -457,7 +457,7 @@ namespace Clipper2Lib
                         // result false.
                         foreach (IEnumerable<Path64> a in area1.Rotate())
                         {
-                            if (IsAdjacentVerticesCloser(DravirioExtension.Segment64.ToList(new Paths64(a), true), minWidthSqr))// when it gets false go out imediately thats why not for !IsAdjacentVerticesCloser
+                            if (IsAdjacentVerticesCloser(Segment64.ToList(new Paths64(a), true), minWidthSqr))// when it gets false go out imediately thats why not for !IsAdjacentVerticesCloser
                             {
                                 continue;
                             }
@@ -563,22 +563,22 @@ namespace Clipper2Lib
                     //don't process neighbors fix start and end intersection above
                     if (seg1.PolygonIndex != seg2.PolygonIndex || j != i + 1 && !(seg1.IsPathStartSegment && seg2.IsPathEndSegment))
                     {
-                        isOnEnd1 = DravirioExtension.Segment64.IsOn(seg2.StartPoint, seg1, tol64Sqr, out intersectPoint);
+                        isOnEnd1 = Segment64.IsOn(seg2.StartPoint, seg1, tol64Sqr, out intersectPoint);
                         if (isOnEnd1)//equal point not need to check intersect
                         {
                             selfIntersectionPoints.Add(intersectPoint);
                         }
-                        isOnEnd2 = DravirioExtension.Segment64.IsOn(seg2.EndPoint, seg1, tol64Sqr, out intersectPoint);
+                        isOnEnd2 = Segment64.IsOn(seg2.EndPoint, seg1, tol64Sqr, out intersectPoint);
                         if (isOnEnd2)//equal point not need to check intersect
                         {
                             selfIntersectionPoints.Add(intersectPoint);
                         }
-                        isOnEnd3 = DravirioExtension.Segment64.IsOn(seg1.StartPoint, seg2, tol64Sqr, out intersectPoint);
+                        isOnEnd3 = Segment64.IsOn(seg1.StartPoint, seg2, tol64Sqr, out intersectPoint);
                         if (isOnEnd3)//equal point not need to check intersect
                         {
                             selfIntersectionPoints.Add(intersectPoint);
                         }
-                        isOnEnd4 = DravirioExtension.Segment64.IsOn(seg1.EndPoint, seg2, tol64Sqr, out intersectPoint);
+                        isOnEnd4 = Segment64.IsOn(seg1.EndPoint, seg2, tol64Sqr, out intersectPoint);
                         if (isOnEnd4)//equal point not need to check intersect
                         {
                             selfIntersectionPoints.Add(intersectPoint);
@@ -589,7 +589,7 @@ namespace Clipper2Lib
                         {
                             continue;
                         }
-                        if (DravirioExtension.Segment64.GetIntersect(seg1, seg2, tol64Int, tol64Sqr, out intersectPoint))
+                        if (Segment64.GetIntersect(seg1, seg2, tol64Int, tol64Sqr, out intersectPoint))
                         {
                             selfIntersectionPoints.Add(intersectPoint);
                         }
