@@ -119,8 +119,7 @@ namespace Clipper2Lib
             }
             foreach (PolyPath64 polyPath64 in polygons)
             {
-                var childs = ToListPath64P(polyPath64);
-                list.AddRange(childs);
+                list.AddRange(ToListPath64P(polyPath64));
             }
 
             return list.OrderBy(o => o.isHole ? o.level - 1 : o.level).ToList();
@@ -1218,8 +1217,7 @@ namespace Clipper2Lib
             /// </summary>
             static double CrossProduct(Segment64 seg, Point64 pt)
             {
-                var x = (double)seg.VecX * (pt.Y - seg.StartPoint.Y) - (double)seg.VecY * (pt.X - seg.StartPoint.X);
-                return x;
+                return (double)seg.VecX * (pt.Y - seg.StartPoint.Y) - (double)seg.VecY * (pt.X - seg.StartPoint.X);
             }
             /// <summary>
             /// Converts a path into consecutive segments tagged with polygonIndex. It also marks
